@@ -3,6 +3,7 @@ using System.Collections;
 using System.Windows.Forms;
 
 using Brironix.UISigma;
+using Brironix.UISigma.Behaviour;
 
 
 namespace Brironix.UISigma.Layout

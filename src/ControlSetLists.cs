@@ -5,7 +5,7 @@ namespace Brironix.UISigma.Layout
 {
 
 	/// <summary>Implementation of <c>IControlSetLists</c> interface.</summary>
-	public class ControlSetLists : ArrayList, IControlSetLists
+	public class ControlSetLists : ArrayList, IControlSetLists, Brironix.UISigma.IObjects
 	{
 		#region	implementation of IControlSetLists.this indexer property
 		IControlSetList IControlSetLists.this[string name] 

@@ -107,7 +107,7 @@ namespace Brironix.UISigma.Layout
 				// ItemSetList, so a list of 3 gives 3 rows.
 				if (objList.Count == 0)
 				{
-          DataTable datTable = ((DataColumn)this.Column).Table;
+          DataTable datTable = (DataTable)((DataColumn)this.Column).Table;
           if (datTable != null)
           {
             datTable.Rows.Add(datTable.NewRow());

@@ -360,8 +360,8 @@ namespace Brironix.UISigma.Layout
 							new object[] {Color.DarkGray});
                 }
 
-                // Help is shown as a tooltip when the control supports one. Web controls without
-                // ToolTip keep their help in the binder list instead.
+                // Help is shown as a tooltip when the control supports one. Windows Forms controls,
+                // which have no ToolTip and no Page, get it from the binder list's ToolTip instead.
                 if (item.Help != "")
                 { 
                     if (!Object.Equals(Control.GetType().GetProperty("ToolTip"), null))
@@ -371,7 +371,7 @@ namespace Brironix.UISigma.Layout
 							null, 
 							Control, 
 							new object[] {item.Help});
-                    else if (!Object.Equals(Control.GetType().GetProperty("Page"), null))
+                    else if (Object.Equals(Control.GetType().GetProperty("Page"), null))
                     {
                         ItemBinderList objItemBinderList = Parent.GetItemBinderList();
                         if (objItemBinderList.GetHelp(Control) != item.Help)

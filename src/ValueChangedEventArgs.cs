@@ -2,6 +2,7 @@ using System;
 
 namespace Brironix.UISigma.Layout
 {
+	using Object = System.Object;
 	/// <summary>
 	/// Descripción breve de ValueChangedEventArgs.
 	/// </summary>

@@ -1,0 +1,9 @@
+namespace Brironix.UISigma.Layout
+{
+	/// <summary>
+	/// The place of a control on its form.
+	/// </summary>
+	public interface IPosition
+	{
+	}
+}
