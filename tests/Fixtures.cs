@@ -2,6 +2,9 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using Brironix.UISigma.Behaviour;
 
+// Windows Forms under Mono is not safe for concurrent use: the tests run one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Brironix.UISigma.Layout.Tests
 {
 	/// <summary>
@@ -36,6 +39,46 @@ namespace Brironix.UISigma.Layout.Tests
 				Field(order, i, "Product").Value = "P" + i;
 			}
 			return order;
+		}
+
+		/// <summary>
+		/// "Shop": a list Orders of records holding a list Lines of records holding a list Parts of
+		/// records with a field Name; Lines and Parts get the given number of records each.
+		/// </summary>
+		internal static ModelBase Shop(int orders, int lines, int parts)
+		{
+			ItemSet part = new ItemSet("Part");
+			part.Insert(new Item("Name", ""), null);
+			ItemSet line = new ItemSet("Line");
+			line.Insert(new Item("Qty", "1"), null);
+			line.Insert(new ItemSetList("Parts", part), null);
+			ItemSet order = new ItemSet("Order");
+			order.Insert(new Item("Number", ""), null);
+			order.Insert(new ItemSetList("Lines", line), null);
+			ModelBase shop = new ModelBase("Shop");
+			ItemSetList orderList = new ItemSetList("Orders", order);
+			shop.Insert(orderList, null);
+
+			for (int o = 0; o < orders; o++)
+			{
+				orderList.Append();
+				ItemSet orderRecord = (ItemSet)orderList[o];
+				((Item)orderRecord["Number"]).Value = "O" + o;
+				ItemSetList lineList = (ItemSetList)orderRecord["Lines"];
+				for (int l = 0; l < lines; l++)
+				{
+					lineList.Append();
+					ItemSet lineRecord = (ItemSet)lineList[l];
+					((Item)lineRecord["Qty"]).Value = o + "" + l;
+					ItemSetList partList = (ItemSetList)lineRecord["Parts"];
+					for (int p = 0; p < parts; p++)
+					{
+						partList.Append();
+						((Item)((ItemSet)partList[p])["Name"]).Value = "N" + o + l + p;
+					}
+				}
+			}
+			return shop;
 		}
 
 		internal static ItemSetList Lines(ModelBase order)
