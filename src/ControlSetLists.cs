@@ -40,8 +40,7 @@ namespace Brironix.UISigma.Layout
 				if (res.Name == name) return res;
 				// The search looks only inside the first set of each list; lists nested in later
 				// sets are not searched.
-				if(res.Count > 0)
-					res = Find(res[0], name);
+				res = Find(res.Count > 0 ? res[0] : null, name);
 				if(res != null) return res;
 			}
 			return null;
