@@ -4,9 +4,9 @@ namespace Brironix.UISigma.Behaviour
 {
 	/// <summary>
 	/// A named list of records, each a copy of the prototype record, held by a record of the
-	/// model.
+	/// model. Like every object of the library, it keeps no transactions of its own.
 	/// </summary>
-	public class ItemSetList : IItemSetList
+	public class ItemSetList : Brironix.UISigma.Object, IItemSetList
 	{
 		#region variable declarations
 		private string _name;
@@ -47,22 +47,6 @@ namespace Brironix.UISigma.Behaviour
 			get
 			{
 				return _parent == null ? _name : _parent.PathName + "." + _name;
-			}
-		}
-
-		ITransaction IObject.StateTransaction
-		{
-			get
-			{
-				return null;
-			}
-		}
-
-		ITransaction IObject.ActionTransaction
-		{
-			get
-			{
-				return null;
 			}
 		}
 		#endregion
