@@ -24,6 +24,7 @@ namespace Brironix.UISigma.Layout.Tests
 			Item qty = Sample.Field(form.Model, 0, "Qty");
 			qty.Value = "3";
 			qty.Enabled = false;
+			qty.ReadOnly = true;
 
 			form.Binders.Bind();
 
@@ -34,6 +35,7 @@ namespace Brironix.UISigma.Layout.Tests
 			Assert.Equal("Who ordered", form.Binders.GetHelp(form.Customer));
 			Assert.Equal("3", form.Qty.Text);
 			Assert.False(form.Qty.Enabled);
+			Assert.True(form.Qty.ReadOnly);
 			Assert.Equal(Color.DarkGray, form.Qty.ForeColor);
 		}
 
