@@ -123,7 +123,7 @@ namespace Brironix.UISigma.Layout
 					else
 						this._controlsForUpdate.Clear();
 				}
-				catch{actionTrn.Rollback();}
+				catch{actionTrn.Rollback(); throw;}
 				actionTrn.Clear();
 			}
 			else

@@ -13,9 +13,9 @@ namespace Brironix.UISigma.Layout
 		private IBinder         _parent;
 		private string          _name = null;
 		/// <summary>
-		/// Starts valid with no item, so Item resolves lazily on first read.
+		/// Starts invalid with no item, so Item resolves on first read and Valid = true resolves it.
 		/// </summary>
-		private bool            _valid = true;
+		private bool            _valid = false;
 		private IItem 			_item = null;
 		private IControls		_allControls = new Controls();
 
@@ -160,6 +160,7 @@ namespace Brironix.UISigma.Layout
 			if (_allControls.Contains(val))
 			{
 				_allControls.Remove(val);
+				val.ValidateEvent -= new ControlValidateEventHandler(ControlValidateEvent_Handler);
 				RaiseControlRemoved(val);
 			}
 		}

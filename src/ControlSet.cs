@@ -163,8 +163,9 @@ namespace Brironix.UISigma.Layout
 		void IControlSet.Update(bool updateItems)
 		{
 			IControlSet _ = this;
-			// Only sets made by Instantiate have a prototype; on a set built directly this loop
-			// fails on a null.
+			// Only sets made by Instantiate have a prototype; a set built directly has nothing to
+			// create.
+			if (_proto == null) return;
 			foreach (IObject o in _proto)
 			{
 				IObject target = _[o.Name];

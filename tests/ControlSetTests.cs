@@ -141,6 +141,9 @@ namespace Brironix.UISigma.Layout.Tests
 			number.Valid = true;
 			Assert.Same(((ItemSet)orderList[0])["Number"], number.Item);
 			Assert.Same(number.Item, ((IMyControl)shop.Control(0, "Number")).Item);
+
+			IBinding late = shop.Binders.CreateBinding(shop.OrdersBinder, "Late", "Number", new TestControl("Late"));
+			Assert.Same(number.Item, late.Item);
 		}
 
 		[Fact]
@@ -171,6 +174,20 @@ namespace Brironix.UISigma.Layout.Tests
 			shop.Binders.Update(true);
 			Assert.Equal("5", firstQty.Value);
 			Assert.Single(shop.Layout.Errors);
+		}
+
+		[Fact]
+		public void RemovedControlNoLongerReachesItsBinding()
+		{
+			ShopLayout shop = new ShopLayout(1, 0);
+			shop.Binders.Update(false);
+			TestControl number = shop.Control(0, "Number");
+			IItem item = ((IMyControl)number).Item;
+
+			shop.OrdersBinder.Bindings["Number"].Controls.Remove(number);
+			number.Edit("changed");
+
+			Assert.Equal("O0", item.Value);
 		}
 		#endregion
 	}

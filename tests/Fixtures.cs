@@ -172,7 +172,8 @@ namespace Brironix.UISigma.Layout.Tests
 		internal void Edit(string text)
 		{
 			Text = text;
-			ValidateEvent(this, ControlValidateEventArgs.Empty);
+			if (ValidateEvent != null)
+				ValidateEvent(this, ControlValidateEventArgs.Empty);
 		}
 
 		string IObject.Name { get { return _name; } }
