@@ -41,12 +41,12 @@ namespace Brironix.UISigma.Layout
 			}
 			remove
 			{
-				// Only a handler equal to the whole stored delegate is removed, and then the whole
-				// entry for that position goes. Removing one of several combined handlers leaves
-				// the entry unchanged.
-				ValueChangedEventHandler handler = valueChangedHandlers[position] as ValueChangedEventHandler;
-				if (handler == value)
+				// The handler leaves the position's combined delegate; the entry goes with the last one.
+				System.Delegate handler = System.Delegate.Remove(valueChangedHandlers[position] as System.Delegate, value);
+				if (handler == null)
 					valueChangedHandlers.Remove(position);
+				else
+					valueChangedHandlers[position] = handler;
 			}
 		}
 
@@ -126,15 +126,12 @@ namespace Brironix.UISigma.Layout
 
 		#region IMyControl MEMBERS
 		/// <summary>
-		/// Uses position_, which is separate from the position field used by IControl and
-		/// IControlList. A position at or past the row count gives null instead of throwing.
+		/// The row at the list position, as IControl reads it. A position at or past the row count
+		/// gives null instead of throwing.
 		/// </summary>
 		private System.Data.DataRow MyRow()
 		{
-			if (position_ == -1 || position_ >= Table.Rows.Count)
-				return null;
-
-			return Table.Rows[position_];
+			return Row();
 		}
 
 		Brironix.UISigma.IProperties IMyControl.Properties
@@ -165,7 +162,7 @@ namespace Brironix.UISigma.Layout
 				// and later reads return null until a position is set again.
 				if (myRow.RowState == System.Data.DataRowState.Detached)
 				{
-					position_ = -1;
+					position = -1;
 					return null;
 				}
 				else
@@ -261,8 +258,8 @@ namespace Brironix.UISigma.Layout
 		}
 
 		/// <summary>
-		/// Needs a binding. With updateItem false, the binding is updated with null instead of this
-		/// control.
+		/// Needs a binding. With updateItem true, the binding's item receives this control's Value;
+		/// otherwise the item's value is put into the control.
 		/// </summary>
 		void IMyControl.Update(bool updateItem)
 		{
@@ -270,9 +267,9 @@ namespace Brironix.UISigma.Layout
 				throw new Exception("Binding for Control[" + ((Brironix.UISigma.IObject) this).Name + "] is null");
 
 			if (updateItem)
-				binding2_.Update(this);
+				binding2_.Item.Value = (string)((IMyControl)this).Value;
 			else
-				binding2_.Update(null);
+				((IMyControl)this).Value = binding2_.Item.Value;
 		}
 
 		Brironix.UISigma.Layout.IPosition IMyControl.Position
@@ -334,8 +331,7 @@ namespace Brironix.UISigma.Layout
 
 				if (myRow.RowState == System.Data.DataRowState.Detached)
 				{
-					// Same reset as in IMyControl.Value, but on the position field used by
-					// IControl.
+					// Same reset as in IMyControl.Value.
 					position = -1;
 					return null;
 				}
@@ -405,10 +401,12 @@ namespace Brironix.UISigma.Layout
 
 				// If not already here add it with this value
 				object itemId = ExtendedProperties[Properties.ITEMID];
-				// The first assignment always stores the value. ItemID never raises ItemIDChanged.
+				// The first assignment raises the change event even if the value is null. Later
+				// assignments raise it only when the value differs.
 				if (itemId == null)
 				{
 					ExtendedProperties[Properties.ITEMID] = value;
+					OnItemIDChanged(System.EventArgs.Empty);
 					return;
 				}
 
@@ -416,6 +414,7 @@ namespace Brironix.UISigma.Layout
 				if ((string)itemId != value)
 				{
 					ExtendedProperties[Properties.ITEMID] = value;
+					OnItemIDChanged(System.EventArgs.Empty);
 				}
 			}
 		}
@@ -1117,7 +1116,7 @@ namespace Brironix.UISigma.Layout
 
 		#region IControlList subroutine MEMBERS
 		/// <summary>
-		/// Counterpart of MyRow that reads the position field.
+		/// The row at the list position, which MyRow reads too.
 		/// </summary>
 		private System.Data.DataRow Row()
 		{
@@ -1234,7 +1233,6 @@ namespace Brironix.UISigma.Layout
 
 		private Brironix.UISigma.IProperties _properties;
 		private bool isproto_ = true;
-		private int position_ = -1;
 		private ControlState _state = ControlState.Initial;
 		private IControlSet _controlSet = null;
 		private Brironix.UISigma.Behaviour.IItem _item = null;

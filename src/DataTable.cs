@@ -1073,9 +1073,11 @@ namespace Brironix.UISigma.Layout
 					if (_isHierarchicalMapping)
 					{
 						// For nested copies the new position is appended after the ancestor
-						// positions, so the whole path is refreshed at once. GetMappingPositions
-						// must return a list here, which requires a parent.
+						// positions, so the whole path is refreshed at once. A parent without a
+						// parent of its own gives no list, and the path starts empty.
 						System.Collections.IList mappingPositions = _parentTable.GetMappingPositions(_binderPositions);
+						if (null == mappingPositions)
+							mappingPositions = new System.Collections.ArrayList();
 						mappingPositions.Add(value);
 						SetMappingPositions(this, mappingPositions);
 					}
@@ -1318,10 +1320,12 @@ namespace Brironix.UISigma.Layout
 			string IControlSet.Dump()
 			{
 				string dump = string.Empty;
-				foreach(System.Data.DataColumn column in ItemArray)
+				foreach(System.Data.DataColumn column in Table.Columns)
 				{
+					if (dump != string.Empty)
+						dump += "\n";
 					dump += column.ColumnName;
-					dump += " = " + "'";
+					dump += " = " + "'" + this[column] + "'";
 				}
 
 				return dump;

@@ -61,6 +61,7 @@ namespace Brironix.UISigma.Layout.Tests
 			column.Value = "5";
 			Assert.Equal("5", table.Rows[1]["Qty"]);
 			Assert.Equal("5", column[1]);
+			Assert.Equal("5", ((IMyControl)qty).Value);
 			DataRow first = table.Rows[0];
 			Assert.Same(first, tableControl.Remove(0));
 			Assert.Equal(1, tableControl.Count);
@@ -71,6 +72,8 @@ namespace Brironix.UISigma.Layout.Tests
 			Assert.Equal(1, sets.IndexOf(front));
 			Assert.Equal(2, sets.IndexOf(last));
 			Assert.Same(sets, last.Parent);
+			((DataRow)last)["Qty"] = "4";
+			Assert.Equal("Qty = '4'", last.Dump());
 		}
 
 		[Fact]
@@ -99,17 +102,21 @@ namespace Brironix.UISigma.Layout.Tests
 			table.Columns.Add(qty);
 			int tableEvents = 0;
 			int columnEvents = 0;
+			int itemIdEvents = 0;
 			table.VisibleChanged += delegate { tableEvents++; };
 			qty.VisibleChanged += delegate { columnEvents++; };
+			qty.ItemIDChanged += delegate { itemIdEvents++; };
 
 			foreach (bool visible in new[] { true, true, false, false })
 			{
 				((IControl)table).Visible = visible;
 				((IControl)qty).Visible = visible;
+				((IControl)qty).ItemID = visible ? "Qty_0" : "Qty_1";
 			}
 
 			Assert.Equal(2, tableEvents);
 			Assert.Equal(2, columnEvents);
+			Assert.Equal(2, itemIdEvents);
 		}
 
 		[Fact]
@@ -126,6 +133,9 @@ namespace Brironix.UISigma.Layout.Tests
 			column.ValueChanged += delegate(object sender, ValueChangedEventArgs e) { changes.Add("0: " + e.NewValue); };
 			column.Position = 1;
 			column.ValueChanged += delegate(object sender, ValueChangedEventArgs e) { changes.Add("1: " + e.OldValue + " -> " + e.NewValue + " at " + e.Position); };
+			ValueChangedEventHandler removed = delegate { changes.Add("removed"); };
+			column.ValueChanged += removed;
+			column.ValueChanged -= removed;
 
 			column.Value = "5";
 			column.Value = "5";
@@ -148,6 +158,38 @@ namespace Brironix.UISigma.Layout.Tests
 			table.EnableAcceptChanges = true;
 			list.Accept();
 			Assert.Equal(DataRowState.Unchanged, table.Rows[0].RowState);
+		}
+
+		[Fact]
+		public void ColumnGivesAndTakesItsBindingsItemAtTheListPosition()
+		{
+			ShopLayout shop = new ShopLayout(2, 0);
+			DataTable table = new DataTable("orders");
+			DataColumn number = new DataColumn("Number");
+			table.Columns.Add(number);
+			table.Rows.Add(table.NewRow());
+			((IControlList)number).Position = 0;
+			shop.OrdersBinder.Position = 1;
+			IBinding binding = shop.Binders.CreateBinding(shop.OrdersBinder, "Column", "Number", number);
+
+			binding.Update(null);
+			Assert.Equal("O1", table.Rows[0]["Number"]);
+
+			((IMyControl)number).Value = "O9";
+			binding.Update(number);
+			Assert.Equal("O9", binding.Item.Value);
+		}
+
+		[Fact]
+		public void CopyUnderATopTableTakesAPosition()
+		{
+			DataTable orders = new DataTable("orders");
+			DataTable lines = new DataTable("lines", orders);
+			((IProtoControl)lines).CopyProto();
+
+			((IControlList)lines).Position = 1;
+
+			Assert.Equal(1, ((IControlList)lines).Position);
 		}
 		#endregion
 	}
