@@ -35,8 +35,8 @@ namespace Brironix.UISigma.Layout
 			{
         System.Type type = value.GetType();
 
-        if (type != typeof(System.Data.DataColumn) &&
-            !type.IsSubclassOf(typeof(System.Data.DataColumn)))
+        if (type != typeof(DataColumn) &&
+            !type.IsSubclassOf(typeof(DataColumn)))
         {
           throw new Exception("value should be DataColumn");
         }

@@ -35,8 +35,8 @@ namespace Brironix.UISigma.Layout
 			{
         System.Type type = value.GetType();
 
-        if (type != typeof(System.Data.DataTable) &&
-            !type.IsSubclassOf(typeof(System.Data.DataTable)))
+        if (type != typeof(DataTable) &&
+            !type.IsSubclassOf(typeof(DataTable)))
         {
           throw new Exception("value should be of type DataTable");
         }
@@ -131,7 +131,7 @@ namespace Brironix.UISigma.Layout
 
 					// create only non-empty bindings
 
-					if (intRowDelta != 0)
+					if (objItemSetList.Count != 0)
 					{
 						// hook rows of table to itemsetcube 
 

@@ -86,11 +86,11 @@ namespace Brironix.UISigma.Layout
 
 
             //For buttons
-            if (!Object.Equals(Control.GetType().GetProperty("DialogResult"), null) &&
+            if (!Object.Equals(Control.GetType().GetProperty("DialogResult"), null) ||
                 !Object.Equals(Control.GetType().GetProperty("CommandName"), null))
             {
-                // A control with both DialogResult and CommandName properties is treated as a
-                // button, and this result replaces the value comparison above.
+                // A control with a DialogResult (Windows Forms) or CommandName (web) property is
+                // treated as a button, and this result replaces the value comparison above.
                 changed = item.Enabled && !item.ReadOnly;
             }
 
@@ -207,9 +207,9 @@ namespace Brironix.UISigma.Layout
             {
                 if (Control.GetType() == typeof(System.Web.UI.WebControls.CheckBox) || Control.GetType().IsSubclassOf(typeof(System.Web.UI.WebControls.CheckBox)))
                 {
-                    // For a web CheckBox the control text is compared with the item value after it
+                    // For a web CheckBox the checked state is compared with the item value after it
                     // is converted by XmlStringToBoolean.
-                    if ((string) Control.GetType().InvokeMember(TEXT, BindingFlags.GetProperty, null, Control, new Object[]{}) != 
+                    if (((System.Web.UI.WebControls.CheckBox)Control).Checked.ToString() !=
                         ScaTypeConverter.XmlStringToBoolean(item.Value))
                     {
                         AddChangedKey(objChanged, GetKeyInParentCollection());

@@ -242,6 +242,8 @@ namespace Brironix.UISigma.Layout
 				else if (value == count)
 				{ // Append a new record
 					ProcessItemSetList(ItemSetListAction.Append);
+					// A refused append (layout error 14) leaves the position where it was.
+					if (ProcessItemSetList(ItemSetListAction.Count) == count) return;
 					Refresh();
 					_position = value;
 					Brironix.UISigma.Tracer.Write("Binder[" + Name + "] pos = " + value.ToString());
@@ -356,6 +358,7 @@ namespace Brironix.UISigma.Layout
 			Model.LockChangingState();
 			bool saveState = Model.ViewMode;
 			bool lineAdded = false;
+			ItemSetList itemList = null;
 			try
 			{
 				//view data before binding
@@ -363,7 +366,7 @@ namespace Brironix.UISigma.Layout
 					Model.ViewMode = false;
 
 				//for mapping binders add a line unless the list holds a single empty line
-				ItemSetList itemList = Model.Find(BoundKey, position) as ItemSetList;
+				itemList = Model.Find(BoundKey, position) as ItemSetList;
 				if ((itemList != null) && 
 					(itemList.ReadOnly == ItemSetReadOnlyState.ReadOnly) &&
 					!(itemList.Count == 1 && itemList.IsFirstLineEmpty))	//appended line needed
@@ -381,10 +384,6 @@ namespace Brironix.UISigma.Layout
 				{
 					GetByIndex(i).Bind((SortedList) position.Clone());
 				}
-
-				//for mapping binders delete the appended line
-				if (lineAdded)
-					itemList.Remove(itemList.Count - 1);
 			}
 			catch(Exception ex)
 			{
@@ -393,6 +392,10 @@ namespace Brironix.UISigma.Layout
 			}
 			finally
 			{
+				//for mapping binders delete the appended line
+				if (lineAdded)
+					itemList.Remove(itemList.Count - 1);
+
 				//restore state of ViewMode
 				Model.ViewMode = saveState;
 				Model.UnlockChangingState();

@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using Xunit;
@@ -271,12 +272,15 @@ namespace Brironix.UISigma.Layout.Tests
 
 			form.Binders.AppendItemSet("lines");
 			form.Binders.InsertItemSet("lines");
+			form.Binders.SetPosition("lines", 5);
 			Assert.Equal(5, lines.Count);
+			Assert.Equal(0, form.Binders.GetPosition("lines"));
 
 			lines.MinOccurs = 5;
 			form.Binders.RemoveItemSet("lines");
 			Assert.Equal(5, lines.Count);
 			Assert.Equal(new[] {
+				"Order: SY-UIBEHAVIOUR-14 at most 5 records are allowed",
 				"Order: SY-UIBEHAVIOUR-14 at most 5 records are allowed",
 				"Order: SY-UIBEHAVIOUR-14 at most 5 records are allowed",
 				"Order: SY-UIBEHAVIOUR-15 at least 5 records are required" }, form.Form.Errors);
@@ -327,6 +331,63 @@ namespace Brironix.UISigma.Layout.Tests
 			Assert.True(form.Binders.IsChanged("txtCustomer"));
 			form.Binders.RemoveChanged("txtCustomer");
 			Assert.False(form.Binders.IsChanged("txtCustomer"));
+		}
+
+		[Fact]
+		public void ButtonValidatesItsItemWhileEnabled()
+		{
+			OrderForm form = new OrderForm(0);
+			Item save = new Item("Save", "");
+			form.Model.Insert(save, null);
+			Button button = new Button();
+			form.Binders.AddBinding("order", "btnSave", button, "Order.Save");
+			form.Binders.Bind();
+
+			Assert.Equal(1, form.Binders.Validate("btnSave"));
+
+			save.Enabled = false;
+			form.Binders.Bind();
+			Assert.Equal(0, form.Binders.Validate("btnSave"));
+		}
+
+		[Fact]
+		public void WebCheckBoxChangesWithItsCheckedState()
+		{
+			OrderForm form = new OrderForm(0);
+			Item paid = new Item("Paid", "true");
+			paid.Type = "boolean";
+			form.Model.Insert(paid, null);
+			System.Web.UI.WebControls.CheckBox box = new System.Web.UI.WebControls.CheckBox();
+			form.Binders.AddBinding("order", "chkPaid", box, "Order.Paid");
+			form.Binders.Bind();
+
+			box.Checked = true;
+			form.Binders.FindChanged();
+			Assert.False(form.Binders.IsChanged("chkPaid"));
+
+			box.Checked = false;
+			form.Binders.FindChanged();
+			Assert.True(form.Binders.IsChanged("chkPaid"));
+		}
+
+		[Fact]
+		public void GridBindingReportsEachBindAndTakesOnlyLayoutTablesAndColumns()
+		{
+			OrderForm form = new OrderForm(2);
+			DataTable grid = Grid();
+			ItemBinding table = form.Binders.AddBinding("lines", "grid", grid, "");
+			ItemBinding column = form.Binders.AddBinding("lines", "gridQty", grid.Columns["Qty"], "Order.Lines.Qty");
+			List<bool> bound = new List<bool>();
+			table.ControlBindingDone += delegate(object sender, ControlBindingDoneArgs e) { bound.Add(e.DataChanged); };
+
+			form.Binders.Bind();
+			form.Binders.Bind();
+
+			Assert.Equal(new[] { true, true }, bound);
+			Assert.Throws<System.Exception>(() => table.Control = new System.Data.DataTable());
+			Assert.Throws<System.Exception>(() => column.Control = new System.Data.DataColumn("Qty"));
+			Assert.Same(grid, table.Control);
+			Assert.Same(grid.Columns["Qty"], column.Control);
 		}
 
 		[Fact]
