@@ -162,26 +162,26 @@ namespace Brironix.UISigma.Layout
 		/// </summary>
 		void IControlSet.Update(bool updateItems)
 		{
-			IControlSet _ = this;
+			IControlSet controlSet = this;
 			// Only sets made by Instantiate have a prototype; a set built directly has nothing to
 			// create.
 			if (_proto == null) return;
 			foreach (IObject o in _proto)
 			{
-				IObject target = _[o.Name];
+				IObject target = controlSet[o.Name];
 				if (target == null)
 				{
 					IControlSetList subControlSetList = o as IControlSetList;
 					if (subControlSetList != null) 
 					{
-						subControlSetList    = subControlSetList.Instantiate(_);
-						_.Insert(subControlSetList, null);
+						subControlSetList    = subControlSetList.Instantiate(controlSet);
+						controlSet.Insert(subControlSetList, null);
 					}
 					IMyControl control = o as IMyControl;
 					if (control != null) 
 					{
-						control            = control.Instantiate(_);
-						IItemSet itemSet   = _.ItemSet;
+						control            = control.Instantiate(controlSet);
+						IItemSet itemSet   = controlSet.ItemSet;
 						IBinder binder     = control.Binding.Parent;
 						// A binder's specific item such as "GetPos" takes precedence over the
 						// row's item with the same name.
@@ -189,7 +189,7 @@ namespace Brironix.UISigma.Layout
 						if (item == null)                                      
 							item           = (IItem)itemSet[control.Binding.Name];
 						control.Item = item;
-						_.Insert(control, null);
+						controlSet.Insert(control, null);
 					}
 				}
 			}
@@ -265,8 +265,8 @@ namespace Brironix.UISigma.Layout
 			if (val == null)
 				throw new ArgumentNullException("val is null");
 			IMyControl control          = val as IMyControl;
-			IControlSetList contorlSetList = val as IControlSetList;
-			if (control == null && contorlSetList == null)
+			IControlSetList controlSetList = val as IControlSetList;
+			if (control == null && controlSetList == null)
 				throw new ArgumentException("val should implement IControl or IControlSetList interface");
 			if (before != null) 
 			{

@@ -147,12 +147,12 @@ namespace Brironix.UISigma.Layout
 			// by object, so every mapped list must hold its sets in the same order as this one.
 			foreach (IControlSetList clist in _mappedControlSetLists)
 			{
-				IControlSet before1 = null;
+				IControlSet mappedBefore = null;
 				// Here position is the index before had before the insert, which is also the index
 				// of the matching set in each mapped list.
 				if(before != null)
-					before1 = clist[position];
-				IControlSet csmap = clist.CreateControlSet(before1, itemSet);
+					mappedBefore = clist[position];
+				IControlSet csmap = clist.CreateControlSet(mappedBefore, itemSet);
 				// The mapped set is attached as a child of the new set, so removing the new set
 				// through RemoveChildren can reach it too.
 				cs.Insert(csmap);

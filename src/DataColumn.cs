@@ -218,11 +218,11 @@ namespace Brironix.UISigma.Layout
 		{
 			get
 			{
-				return binding2_;
+				return myControlBinding_;
 			}
 			set
 			{
-				binding2_ = value;
+				myControlBinding_ = value;
 			}
 		}
 
@@ -263,13 +263,13 @@ namespace Brironix.UISigma.Layout
 		/// </summary>
 		void IMyControl.Update(bool updateItem)
 		{
-			if (binding2_ == null)
+			if (myControlBinding_ == null)
 				throw new Exception("Binding for Control[" + ((Brironix.UISigma.IObject) this).Name + "] is null");
 
 			if (updateItem)
-				binding2_.Item.Value = (string)((IMyControl)this).Value;
+				myControlBinding_.Item.Value = (string)((IMyControl)this).Value;
 			else
-				((IMyControl)this).Value = binding2_.Item.Value;
+				((IMyControl)this).Value = myControlBinding_.Item.Value;
 		}
 
 		Brironix.UISigma.Layout.IPosition IMyControl.Position
@@ -649,8 +649,8 @@ namespace Brironix.UISigma.Layout
 				}
 
 				// If not already here add it with this value
-				object ReadOnly = ExtendedProperties[Properties.READONLY];
-				if (ReadOnly == null)
+				object readOnly = ExtendedProperties[Properties.READONLY];
+				if (readOnly == null)
 				{
 					ExtendedProperties[Properties.READONLY] = value;
 					OnReadOnlyChanged(System.EventArgs.Empty);
@@ -659,7 +659,7 @@ namespace Brironix.UISigma.Layout
 				}
 
 				// Otherwise, check that were not the same and then run the old logic
-				if ((bool)ReadOnly != value)
+				if ((bool)readOnly != value)
 				{
 					ExtendedProperties[Properties.READONLY] = value;
 
@@ -698,8 +698,8 @@ namespace Brironix.UISigma.Layout
 				}
 
 				// If not already here add it with this value
-				object RequiredLevel = ExtendedProperties[Properties.REQUIREDLEVEL];
-				if (RequiredLevel == null)
+				object requiredLevel = ExtendedProperties[Properties.REQUIREDLEVEL];
+				if (requiredLevel == null)
 				{
 					ExtendedProperties[Properties.REQUIREDLEVEL] = value;
 					OnRequiredLevelChanged(System.EventArgs.Empty);
@@ -708,7 +708,7 @@ namespace Brironix.UISigma.Layout
 				}
 
 				// Otherwise, check that were not the same and then run the old logic
-				if ((Brironix.UISigma.Behaviour.RequiredLevel)RequiredLevel != value)
+				if ((Brironix.UISigma.Behaviour.RequiredLevel)requiredLevel != value)
 				{
 					ExtendedProperties[Properties.REQUIREDLEVEL] = value;
 
@@ -747,8 +747,8 @@ namespace Brironix.UISigma.Layout
 				}
 
 				// If not already here add it with this value
-				object ValueCase = ExtendedProperties[Properties.VALUECASE];
-				if (ValueCase == null)
+				object valueCase = ExtendedProperties[Properties.VALUECASE];
+				if (valueCase == null)
 				{
 					ExtendedProperties[Properties.VALUECASE] = value;
 					OnValueCaseChanged(System.EventArgs.Empty);
@@ -757,7 +757,7 @@ namespace Brironix.UISigma.Layout
 				}
 
 				// Otherwise, check that were not the same and then run the old logic
-				if ((Brironix.UISigma.Behaviour.ValueCase)ValueCase != value)
+				if ((Brironix.UISigma.Behaviour.ValueCase)valueCase != value)
 				{
 					ExtendedProperties[Properties.VALUECASE] = value;
 
@@ -845,8 +845,8 @@ namespace Brironix.UISigma.Layout
 				}
 
 				// If not already here add it with this value
-				object MaxLength = ExtendedProperties[Properties.MAXLENGTH];
-				if (MaxLength == null)
+				object maxLength = ExtendedProperties[Properties.MAXLENGTH];
+				if (maxLength == null)
 				{
 					ExtendedProperties[Properties.MAXLENGTH] = value;
 					OnMaxLengthChanged(System.EventArgs.Empty);
@@ -855,7 +855,7 @@ namespace Brironix.UISigma.Layout
 				}
 
 				// Otherwise, check that were not the same and then run the old logic
-				if ((int)MaxLength != value)
+				if ((int)maxLength != value)
 				{
 					ExtendedProperties[Properties.MAXLENGTH] = value;
 
@@ -1240,7 +1240,7 @@ namespace Brironix.UISigma.Layout
 
 		private string oldValue = string.Empty;
 		private System.Collections.Hashtable valueChangedHandlers = new System.Collections.Hashtable();
-		private IBinding binding2_;
+		private IBinding myControlBinding_;
 
 		#region Mapping Private Code
 		private int mappingPosition = -1;

@@ -145,51 +145,51 @@ namespace Brironix.UISigma.Layout
             objPosition[Parent.BoundKey] = 0;
 
 
-					IItem objValue = Parent.GetBindingItem(this.BoundKey, objPosition);
+					IItem objItem = Parent.GetBindingItem(this.BoundKey, objPosition);
 
-					if (!object.Equals(objValue, null))
+					if (!object.Equals(objItem, null))
 					{
-						if(!objValue.ErrSumSev.IsEmpty())
+						if(!objItem.ErrSumSev.IsEmpty())
 						{
-							this.SetError(objValue);
+							this.SetError(objItem);
 						}
-            string objValueString = objValue.Value;
+            string strValue = objItem.Value;
             // With a CustomDateFormat set, non-empty values are reformatted with invariant
             // culture, and text that does not parse is shown unchanged.
-            if(objValueString != null && 
-              objValueString != "" && 
+            if(strValue != null && 
+              strValue != "" && 
               Column.ExtendedProperties.Contains("CustomDateFormat"))
             {
               try
               {
                 objList.Value =
-                  System.DateTime.Parse(objValueString).ToString(Column.ExtendedProperties["CustomDateFormat"].ToString(), 
+                  System.DateTime.Parse(strValue).ToString(Column.ExtendedProperties["CustomDateFormat"].ToString(), 
                                                               System.Globalization.DateTimeFormatInfo.InvariantInfo);
               }
               catch(Exception)
               {
-                objList.Value = objValueString;
+                objList.Value = strValue;
               }
             }
             else
             {
-              objList.Value = objValue.Value;
+              objList.Value = objItem.Value;
             }
 						
 
 						// Column-wide settings are taken from the first row's item only.
 						if (rowIdx == 0)
 						{
-							objList.ItemType = objValue.Type;
-							objList.ItemID = ItemBinding.GetItemID(objValue.Name, objPosition);
-							objList.Visible = objValue.Visible;
-							objList.Enabled = objValue.Enabled;
-							objList.ReadOnly = objValue.ReadOnly;
-							objList.Tag = objValue.Visible;
-							objList.MaxLength = objValue.MaxLength;
-							objList.ToolTip = objValue.Help;
-							objList.RequiredLevel = objValue.RequiredLevel;
-							objList.ValueCase = objValue.ValueCase;
+							objList.ItemType = objItem.Type;
+							objList.ItemID = ItemBinding.GetItemID(objItem.Name, objPosition);
+							objList.Visible = objItem.Visible;
+							objList.Enabled = objItem.Enabled;
+							objList.ReadOnly = objItem.ReadOnly;
+							objList.Tag = objItem.Visible;
+							objList.MaxLength = objItem.MaxLength;
+							objList.ToolTip = objItem.Help;
+							objList.RequiredLevel = objItem.RequiredLevel;
+							objList.ValueCase = objItem.ValueCase;
 						}
 					}					
 				}

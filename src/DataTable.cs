@@ -16,7 +16,7 @@ namespace Brironix.UISigma.Layout
 		bool _isHierarchicalMapping = false;
 		System.Collections.IDictionary _binderPositions = null;
 
-		IBinding binding2_;
+		IBinding myControlBinding_;
 		ItemBinding binding_ = null;
 
 		string oldValue = string.Empty;
@@ -181,8 +181,8 @@ namespace Brironix.UISigma.Layout
 
 		IBinding IMyControl.Binding
 		{
-			get { return binding2_; }
-			set { binding2_ = value; }
+			get { return myControlBinding_; }
+			set { myControlBinding_ = value; }
 		}
 
 		Brironix.UISigma.Behaviour.IItem IMyControl.Item
@@ -218,16 +218,16 @@ namespace Brironix.UISigma.Layout
 		/// </summary>
 		void IMyControl.Update(bool updateItem)
 		{
-			if (null == binding2_)
+			if (null == myControlBinding_)
 				throw new Exception("Binding for Control[" + ((Brironix.UISigma.IObject)this).Name + "] is null");
 
 			if (updateItem)
 			{
-				binding2_.Item.Value = (string)((IMyControl)this).Value;
+				myControlBinding_.Item.Value = (string)((IMyControl)this).Value;
 			}
 			else
 			{
-				((IMyControl)this).Value = binding2_.Item.Value;
+				((IMyControl)this).Value = myControlBinding_.Item.Value;
 			}
 		}
 

@@ -268,7 +268,7 @@ namespace Brironix.UISigma.Layout
 							new object[] {item.Type});
                 }
 
-                string strItem = ItemBinding.GetItemID(((IObject)item).Name, objPosition);
+                string strItemID = ItemBinding.GetItemID(((IObject)item).Name, objPosition);
                 if (controlThis!=null)
                 {
                     controlThis.Value         = item.Value;
@@ -287,7 +287,7 @@ namespace Brironix.UISigma.Layout
                     controlThis.RequiredLevel = item.RequiredLevel;
                     controlThis.ValueCase = item.ValueCase;
 
-                    controlThis.ItemID = strItem;                                   
+                    controlThis.ItemID = strItemID;                                   
                 }
                 else
                 {
@@ -330,12 +330,12 @@ namespace Brironix.UISigma.Layout
                         if (Control.GetType().IsSubclassOf(typeof(System.Web.UI.HtmlControls.HtmlControl)))
                         {
                             HtmlControl htmlControlThis = (HtmlControl)Control;
-                            htmlControlThis.Attributes["itemId"] = strItem;
+                            htmlControlThis.Attributes["itemId"] = strItemID;
                         }
                         else if (Control.GetType().IsSubclassOf(typeof(System.Web.UI.WebControls.WebControl)))
                         {
-                            WebControl htmlControlThis = (WebControl)Control;
-                            htmlControlThis.Attributes["itemId"] = strItem;
+                            WebControl webControlThis = (WebControl)Control;
+                            webControlThis.Attributes["itemId"] = strItemID;
                         }
                     }
                 }                                

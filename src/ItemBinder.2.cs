@@ -229,12 +229,12 @@ namespace Brironix.UISigma.Layout
 					{
 						// Mapping controls follow the parent binder's position, not this binder's
 						// position.
-						int ParentPosition = parentItemBinder.Position;
+						int parentPosition = parentItemBinder.Position;
 						foreach(object obj in Values)
 						{
 							DataTableItemBinding dtib = obj as DataTableItemBinding;
 							if(dtib != null)
-								((IControlList)dtib.Control).Position = ParentPosition;
+								((IControlList)dtib.Control).Position = parentPosition;
 						} 
 					}					
 					Brironix.UISigma.Tracer.Write("Binder[" + Name + "] pos = " + value.ToString());
