@@ -110,8 +110,6 @@ namespace Brironix.UISigma.Layout
 						string errors = string.Empty;
 						foreach(Brironix.UISigma.Behaviour.IModel model in ((IBinderList)this).Models)
 						{
-							Brironix.UISigma.ITransaction trn = ((Brironix.UISigma.IObject)model).StateTransaction;
-
 							foreach(Brironix.UISigma.Behaviour.IItem item in model.ErrorItems)
 								foreach(Brironix.UISigma.Behaviour.IError error in ((Brironix.UISigma.Behaviour.IMyItem)item).Errors)
 									errors += error.ToString();

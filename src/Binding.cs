@@ -289,8 +289,7 @@ namespace Brironix.UISigma.Layout
 				return;
 			if (_parent != null && _parent.Valid)
 			{
-				IBinding b = this;
-				_item = b.Parent.SpecificItems[_itemName];
+				_item = _parent.SpecificItems[_itemName];
 				if (_item == null)
 					_item = _parent.ItemSet[_itemName] as IItem;
 				IControlSet cs = _parent.ControlSet;

@@ -150,7 +150,6 @@ namespace Brironix.UISigma.Layout
 					res += subList.Dump();
 					continue;
 				}
-				continue;
 			}
 			return res;
 		}

@@ -16,7 +16,13 @@ namespace Brironix.UISigma.Layout
 	///	<c>IItemSetList</c> (e.g. when the user presses something like SpinButton on the client).</para></remarks>
 	public class ControlSetList : Brironix.UISigma.Object, IControlSetList 
 	{
-		///<summary>/// Creates instance of ControlSetList object./// </summary>///<param name="parent">Pointer to parent ControlSet</param>///<param name="name">Name of the ControlSetList object</param>///<param name="itemSetList">Pointer to binded ItemSetList</param>///<param name="protoControlSet">ProtoControlSet object</param>
+		/// <summary>
+		/// Creates instance of ControlSetList object.
+		/// </summary>
+		/// <param name="parent">Pointer to parent ControlSet</param>
+		/// <param name="name">Name of the ControlSetList object</param>
+		/// <param name="itemSetList">Pointer to binded ItemSetList</param>
+		/// <param name="protoControlSet">ProtoControlSet object</param>
 		public ControlSetList(IControlSet parent, string name, M.IItemSetList itemSetList, IControlSet protoControlSet)
 		{
 			_parent = parent;
@@ -25,7 +31,13 @@ namespace Brironix.UISigma.Layout
 			_protoControlSet = protoControlSet;
 		}
 
-		///<summary>/// Creates instance of ControlSetList object. Used by /// <see cref="Instantiate">Instantiate</see> method./// </summary>///<param name="parent">Pointer to parent ControlSet</param>///<param name="name">Name of the ControlSetList object</param>///<param name="itemSetListName">ItemSetList name, wich is binded to that ControlSetList</param>
+		/// <summary>
+		/// Creates instance of ControlSetList object. Used by
+		/// <see cref="Instantiate">Instantiate</see> method.
+		/// </summary>
+		/// <param name="parent">Pointer to parent ControlSet</param>
+		/// <param name="name">Name of the ControlSetList object</param>
+		/// <param name="itemSetListName">ItemSetList name, wich is binded to that ControlSetList</param>
 		public ControlSetList(IControlSet parent, string name, string itemSetListName)
 		{
 			_parent = parent;
@@ -34,13 +46,19 @@ namespace Brironix.UISigma.Layout
 			
 		}
 
-		///<summary>/// Insert called at model initialization of ControlSetList (and paired)/// </summary>///<param name="val">ControlSetList for insert</param>
+		/// <summary>
+		/// Insert called at model initialization of ControlSetList (and paired)
+		/// </summary>
+		/// <param name="val">ControlSetList for insert</param>
 		public void Insert(IControlSetList val)
 		{
 			_mappedControlSetLists.Add(val);
 		}
 
-		///<summary>/// Remove called at model initialization of ControlSetList (and paired)/// </summary>///<param name="val">ControlSetList to remove</param>
+		/// <summary>
+		/// Remove called at model initialization of ControlSetList (and paired)
+		/// </summary>
+		/// <param name="val">ControlSetList to remove</param>
 		public void Remove(IControlSetList val)
 		{
 			_mappedControlSetLists.Remove(val);
@@ -206,7 +224,7 @@ namespace Brironix.UISigma.Layout
 					itemSet = itemSetList[i];
 					// When i equals the current set count, no set is left to compare, so the new
 					// set is appended at the end.
-					cs = (i!=((c.ICollection)csl).Count) ? csl[i] : null;
+					cs = (i!=csl.Count) ? csl[i] : null;
 					if(cs == null || !object.ReferenceEquals(cs.ItemSet, itemSet))
 					   cs = csl.CreateControlSet(cs, itemSet);
 					cs.Update(updateItems);
@@ -214,7 +232,7 @@ namespace Brironix.UISigma.Layout
 				// Sets left beyond the record count are stale and are removed from the end
 				// backwards, so lower indexes stay valid. Example: 5 sets and 3 records removes 4
 				// and then 3.
-				for(int i=((c.ICollection)csl).Count-1; i >= csCount; --i)
+				for(int i=csl.Count-1; i >= csCount; --i)
 					csl.Remove(i);
 			}
 		}

@@ -125,15 +125,6 @@ namespace Brironix.UISigma.Layout
 
 
 		#region IMyControl MEMBERS
-		/// <summary>
-		/// The row at the list position, as IControl reads it. A position at or past the row count
-		/// gives null instead of throwing.
-		/// </summary>
-		private System.Data.DataRow MyRow()
-		{
-			return Row();
-		}
-
 		Brironix.UISigma.IProperties IMyControl.Properties
 		{
 			get
@@ -154,7 +145,7 @@ namespace Brironix.UISigma.Layout
 		{
 			get
 			{
-				System.Data.DataRow myRow = MyRow();
+				System.Data.DataRow myRow = Row();
 				if (myRow == null)
 					return null;
 
@@ -172,7 +163,7 @@ namespace Brironix.UISigma.Layout
 			// Expects a current row. There is no null check here as there is in the getter.
 			set
 			{
-				System.Data.DataRow myRow = this.MyRow();
+				System.Data.DataRow myRow = this.Row();
 				string oldValue = myRow[this] as string;
 				if (oldValue != (string)value)
 				{
@@ -677,7 +668,7 @@ namespace Brironix.UISigma.Layout
 					IControl myControl = MappedControl;
 
 					if (myControl == null)
-						return 0;
+						return Brironix.UISigma.Behaviour.RequiredLevel.Optional;
 
 					return myControl.RequiredLevel;
 				}
@@ -726,7 +717,7 @@ namespace Brironix.UISigma.Layout
 					IControl myControl = MappedControl;
 
 					if (myControl == null)
-						return 0;
+						return Brironix.UISigma.Behaviour.ValueCase.None;
 
 					return myControl.ValueCase;
 				}
@@ -1116,7 +1107,8 @@ namespace Brironix.UISigma.Layout
 
 		#region IControlList subroutine MEMBERS
 		/// <summary>
-		/// The row at the list position, which MyRow reads too.
+		/// The row at the list position. A position at or past the row count gives null instead of
+		/// throwing.
 		/// </summary>
 		private System.Data.DataRow Row()
 		{

@@ -84,13 +84,13 @@ namespace Brironix.UISigma.Layout
 			// stops these writes from counting as user edits.
 			if (Column.DataType == typeof(System.Collections.SortedList))
 			{
-				intRowCount = ((DataColumn)this.Column).Table.Rows.Count;
+				intRowCount = this.Column.Table.Rows.Count;
         for(int x = 0; x < intRowCount; x++)
         {
           objPosition[Parent.BoundKey] = x;
-          ((DataColumn)this.Column).Table.Rows[x].BeginEdit();
-          ((DataColumn)this.Column).Table.Rows[x][this.Column.ColumnName] = objPosition.Clone();          
-          ((DataColumn)this.Column).Table.Rows[x].AcceptChanges();
+          this.Column.Table.Rows[x].BeginEdit();
+          this.Column.Table.Rows[x][this.Column.ColumnName] = objPosition.Clone();          
+          this.Column.Table.Rows[x].AcceptChanges();
 
         }
 			}
@@ -107,7 +107,7 @@ namespace Brironix.UISigma.Layout
 				// ItemSetList, so a list of 3 gives 3 rows.
 				if (objList.Count == 0)
 				{
-          DataTable datTable = (DataTable)((DataColumn)this.Column).Table;
+          DataTable datTable = (DataTable)this.Column.Table;
           if (datTable != null)
           {
             datTable.Rows.Add(datTable.NewRow());

@@ -1031,7 +1031,7 @@ namespace Brironix.UISigma.Layout
 					}
 					else
 					{
-						if ((string)strValue != value)
+						if (strValue != value)
 						{
 							ExtendedProperties[Properties.DATAID] = value;
 							OnTagChanged(EventArgs.Empty);
@@ -1474,13 +1474,9 @@ namespace Brironix.UISigma.Layout
 
 		protected override System.Data.DataRow NewRowFromBuilder(System.Data.DataRowBuilder builder)
 		{
-			System.Data.DataRow row = base.NewRowFromBuilder(builder	);
-
 			// Rows are created as the nested Row type so that each DataRow also serves as an
-			// IControlSet. The row from the base call is not used.
-			row = new Row(builder);
-
-			return row;
+			// IControlSet.
+			return new Row(builder);
 		}
 
 		

@@ -61,7 +61,7 @@ namespace Brironix.UISigma.Layout
 			if (this.BoundKey != "")
 			{
 				// Bind the Query Table
-				this.Parent.GetBindingItem(this.BoundKey, objPosition).FillGenericQueryTable((DataTable)this.Table);
+				this.Parent.GetBindingItem(this.BoundKey, objPosition).FillGenericQueryTable(this.Table);
 
                 // Looks the bound item up a second time to copy its DataID.
                 this.ControlList.DataID = ((Item)(Parent.GetBindingItem(this.BoundKey, objPosition))).DataID;

@@ -218,7 +218,7 @@ namespace Brironix.UISigma.Layout
 		{
       get
       {
-        return (Brironix.UISigma.Behaviour.RequiredLevel)0;
+        return Brironix.UISigma.Behaviour.RequiredLevel.Optional;
       }
       set
       {
@@ -229,7 +229,7 @@ namespace Brironix.UISigma.Layout
 		{
       get
       {
-        return (Brironix.UISigma.Behaviour.ValueCase)0;
+        return Brironix.UISigma.Behaviour.ValueCase.None;
       }
       set
       {
@@ -323,7 +323,7 @@ namespace Brironix.UISigma.Layout
 		{
 			get
 			{
-				return Convert.ToString(this.m_objBinder.GetItemBinderList().GetCount((string)this.m_objBinder.Name));
+				return Convert.ToString(this.m_objBinder.GetItemBinderList().GetCount(this.m_objBinder.Name));
 			}
 			set{}
 		}
@@ -343,7 +343,7 @@ namespace Brironix.UISigma.Layout
 		{
 			get
 			{
-				string strCount = Convert.ToString(this.m_objBinder.GetItemBinderList().GetCount((string)this.m_objBinder.Name));
+				string strCount = Convert.ToString(this.m_objBinder.GetItemBinderList().GetCount(this.m_objBinder.Name));
 				return Convert.ToString(this.m_objBinder.Position+1)+" / "+ strCount;
 			}
 			set{}

@@ -57,7 +57,7 @@ namespace Brironix.UISigma.Layout
 		#endregion
 		#region properties
 
-		/// <summary>Returns <see cref="Brironix.UISigma.BinderPositionItem">BinderPositionItem</see>. Used for
+		/// <summary>Returns <see cref="BinderPositionItem">BinderPositionItem</see>. Used for
 		/// position binding</summary>
 		private BinderPositionItem PositionItem
 		{
@@ -70,7 +70,7 @@ namespace Brironix.UISigma.Layout
 			} //get 
 		}//PositionItem
 
-		/// <summary>Returns <see cref="Brironix.UISigma.BinderMappingPositionItem">BinderMappingPositionItem</see>. Used for
+		/// <summary>Returns <see cref="BinderMappingPositionItem">BinderMappingPositionItem</see>. Used for
 		/// position binding</summary>
 		private BinderMappingPositionItem MappingPositionItem
 		{
@@ -83,7 +83,7 @@ namespace Brironix.UISigma.Layout
 			} //get 
 		}//MappingPositionItem
 
-		/// <summary>Returns <see cref="Brironix.UISigma.BinderCountItem">BinderCountItem</see>. Used for
+		/// <summary>Returns <see cref="BinderCountItem">BinderCountItem</see>. Used for
 		/// item set list count binding</summary>
 		private BinderCountItem CountItem
 		{
@@ -96,7 +96,7 @@ namespace Brironix.UISigma.Layout
 			} //get 
 		}//CountItem
 
-		/// <summary>Returns <see cref="Brironix.UISigma.BinderPositionCountItem">BinderPositionCountItem</see>. Used for
+		/// <summary>Returns <see cref="BinderPositionCountItem">BinderPositionCountItem</see>. Used for
 		/// position and count binding</summary>
 		private BinderPositionCountItem PositionCountItem
 		{
@@ -129,7 +129,7 @@ namespace Brironix.UISigma.Layout
 			} //switch
 		} //GetBindingItem
 		
-		/// <summary>Gets <see cref="Brironix.UISigma.BinderContainer">Binder</see> by index.</summary>
+		/// <summary>Gets <see cref="BinderContainer">Binder</see> by index.</summary>
 		public IBindItem GetByIndex(int iIndex)
 		{
 			return (IBindItem) base.GetByIndex(iIndex);
@@ -312,7 +312,7 @@ namespace Brironix.UISigma.Layout
 			// position map that does not yet hold its own key; that is why every child receives a
 			// clone.
 			objPosition.Add(BoundKey, Position);
-			int error = this[strKey].Validate((SortedList) objPosition.Clone(), op);
+			int error = objApplied.Validate((SortedList) objPosition.Clone(), op);
 			
 			// Checking stops at the first child that returns something other than -1, and -1 means
 			// no error.

@@ -111,8 +111,8 @@ namespace Brironix.UISigma.Layout
 		/// </summary>
 		public Brironix.UISigma.Behaviour.ModelBase GetFirstFoundModel()
 		{
-			for(int i=0; i<this.Count; i++)
-				return this.GetByIndex(i).Model;
+			if(this.Count > 0)
+				return this.GetByIndex(0).Model;
 			return null;
 		}
 

@@ -36,7 +36,7 @@ namespace Brironix.UISigma.Layout
       set;
     }
     
-    new public ItemBinder Parent
+    public ItemBinder Parent
     {
       get { return m_objParent; }
     }
@@ -45,12 +45,11 @@ namespace Brironix.UISigma.Layout
     {
       get
       {
-        object obj = this.Control;
-				System.Type type = obj.GetType();
+				System.Type type = this.Control.GetType();
 
         // Dialog buttons, command controls and the "txtQuery" box never count as user edits, so
         // they never clear the first-empty-line flag.
-        return (type.GetProperty("DialogResult") != null || type.GetProperty("CommandName") != null || BoundKey == "txtQuery") ? false : true;
+        return !(type.GetProperty("DialogResult") != null || type.GetProperty("CommandName") != null || BoundKey == "txtQuery");
       }
     }
 
