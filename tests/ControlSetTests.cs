@@ -4,11 +4,11 @@ using Brironix.UISigma.Behaviour;
 namespace Brironix.UISigma.Layout.Tests
 {
 	/// <summary>
-	/// Jobs 9 to 11: control sets per record, kept by BinderList, Binder and Binding.
+	/// Control sets per record, kept by BinderList, Binder and Binding.
 	/// </summary>
 	public class ControlSetTests
 	{
-		#region jobs
+		#region form use
 		[Fact]
 		public void ControlSetsFollowTheRecords()
 		{

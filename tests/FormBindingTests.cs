@@ -8,7 +8,7 @@ using Brironix.UISigma.Behaviour;
 namespace Brironix.UISigma.Layout.Tests
 {
 	/// <summary>
-	/// Jobs 1 to 8: a form bound to a model through ItemBinderList.
+	/// A form bound to a model through ItemBinderList.
 	/// </summary>
 	public class FormBindingTests
 	{
@@ -17,7 +17,7 @@ namespace Brironix.UISigma.Layout.Tests
 			public string Initial { get; set; }
 		}
 
-		#region jobs
+		#region form use
 		[Fact]
 		public void BindShowsTheRecordInTheControls()
 		{

@@ -6,7 +6,7 @@ using Brironix.UISigma.Behaviour;
 namespace Brironix.UISigma.Layout.Tests
 {
 	/// <summary>
-	/// Jobs 12 and 13: the layout DataTable and DataColumn as controls, and the form attributes.
+	/// The layout DataTable and DataColumn as controls, and the form attributes.
 	/// </summary>
 	public class LayoutControlTests
 	{
@@ -22,7 +22,7 @@ namespace Brironix.UISigma.Layout.Tests
 		{
 		}
 
-		#region jobs
+		#region form use
 		[Fact]
 		public void TableAndColumnAreControls()
 		{
