@@ -254,13 +254,7 @@ namespace Brironix.UISigma.Layout
 		/// </summary>
 		void IMyControl.Update(bool updateItem)
 		{
-			if (myControlBinding_ == null)
-				throw new Exception("Binding for Control[" + ((Brironix.UISigma.IObject) this).Name + "] is null");
-
-			if (updateItem)
-				myControlBinding_.Item.Value = (string)((IMyControl)this).Value;
-			else
-				((IMyControl)this).Value = myControlBinding_.Item.Value;
+			Utilities.Update(this, updateItem);
 		}
 
 		Brironix.UISigma.Layout.IPosition IMyControl.Position
@@ -1487,6 +1481,22 @@ namespace Brironix.UISigma.Layout
 			hold += control.Value;
 			hold += "'";
 			return hold;
+		}
+
+		/// <summary>
+		/// Moves the value between the control and its binding's item: with updateItem true the
+		/// item receives the control's Value, otherwise the control receives the item's value. A
+		/// missing binding throws.
+		/// </summary>
+		internal static void Update(IMyControl control, bool updateItem)
+		{
+			if (control.Binding == null)
+				throw new Exception("Binding for Control[" + control.Name + "] is null");
+
+			if (updateItem)
+				control.Binding.Item.Value = (string)control.Value;
+			else
+				control.Value = control.Binding.Item.Value;
 		}
 
 		public Utilities()

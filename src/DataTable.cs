@@ -218,17 +218,7 @@ namespace Brironix.UISigma.Layout
 		/// </summary>
 		void IMyControl.Update(bool updateItem)
 		{
-			if (null == myControlBinding_)
-				throw new Exception("Binding for Control[" + ((Brironix.UISigma.IObject)this).Name + "] is null");
-
-			if (updateItem)
-			{
-				myControlBinding_.Item.Value = (string)((IMyControl)this).Value;
-			}
-			else
-			{
-				((IMyControl)this).Value = myControlBinding_.Item.Value;
-			}
+			Utilities.Update(this, updateItem);
 		}
 
 
